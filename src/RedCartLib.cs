@@ -21,6 +21,10 @@ namespace RedCartSklep
     public static class RedCartLib
     {
         static int licznikAPI = 0;
+        /// <summary>
+        /// The shop API's address that sendApiRequest posts to.
+        /// </summary>
+        public static string AdresAPI = "https://api2.redcart.pl";
         #region obsluga zapytan do API
 
         /// <summary>
@@ -33,7 +37,9 @@ namespace RedCartSklep
             // The default limit is 2,097,152 characters; multiplying by 10 allows about 20
             // million, which gives room for large product pages.
             serializer.MaxJsonLength *= 10;
-            return serializer.Deserialize<object>(input);
+            // DeserializeObject gives object[] for arrays under Mono too, where Deserialize<object>
+            // gives ArrayList.
+            return serializer.DeserializeObject(input);
         }
 
         public static string ToJson(object input)
@@ -67,7 +73,7 @@ namespace RedCartSklep
                     }
                     // Each attempt builds a new request, because a WebRequest cannot be sent a
                     // second time after it has been used.
-                    WebRequest request = WebRequest.Create("https://api2.redcart.pl");
+                    WebRequest request = WebRequest.Create(AdresAPI);
                     request.Method = "POST";
                     request.ContentType = "application/x-www-form-urlencoded";
                     // The default WebRequest timeout is 100 seconds, so each attempt may wait up
@@ -94,6 +100,9 @@ namespace RedCartSklep
                     Stream _Stream = _Answer.GetResponseStream();      // streamujemy dane uzyskane od servera
                     StreamReader _StreamReader = new StreamReader(_Stream); // czytamy streama
                     String _fraza = _StreamReader.ReadToEnd();
+                    // Closing the answer hands its connection back; under Mono an unclosed answer
+                    // keeps it, and the third request waits for a free connection for ever.
+                    _Answer.Close();
                     // A connection-limit reply is turned into an exception so that it goes through
                     // the same wait-and-retry path as a network error.
                     if (_fraza.Contains("E_CONNECTION_LIMIT"))
@@ -319,9 +328,9 @@ namespace RedCartSklep
                 // The number is formatted with the current culture, so a decimal comma becomes a
                 // dot; for example 12,50 is sent as 12.50.
                 string cenabrutto = parameters + "[products_price_brutto]=" + item.Towar.CenaBrutto.ToString().Replace(",", ".");
-                // The VAT rate is sent as a multiplier; for example a rate of 23 becomes "1.23". A
-                // rate of 5 would become "1.5", which is 50%.
-                string podatek = parameters + "[tax_value]=1." + (int)item.Towar.StawkaVAT;
+                // The VAT rate is sent as a multiplier with two digits after "1."; for example a
+                // rate of 23 becomes "1.23" and a rate of 8 becomes "1.08".
+                string podatek = parameters + "[tax_value]=1." + ((int)item.Towar.StawkaVAT).ToString("00");
                 string ean = parameters + "[ean]=" + item.Towar.PodstawowyKodKreskowy;
                 string producerid = parameters + "[producer_id]=" + item.IDProducenta;
                 // A missing weight is sent as 0.
