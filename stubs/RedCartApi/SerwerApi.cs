@@ -69,7 +69,6 @@ namespace RedCartApi
                 }
                 byte[] bajty = Encoding.UTF8.GetBytes(odpowiedz);
                 kontekst.Response.StatusCode = 200;
-                kontekst.Response.KeepAlive = false;
                 kontekst.Response.ContentType = "application/json; charset=utf-8";
                 kontekst.Response.ContentLength64 = bajty.Length;
                 kontekst.Response.OutputStream.Write(bajty, 0, bajty.Length);
@@ -123,26 +122,26 @@ namespace RedCartApi
 
             string modul = pola.ContainsKey("module") ? pola["module"] : "";
             string metoda = pola.ContainsKey("method") ? pola["method"] : "";
-            var tabele = new Dictionary<string, KeyValuePair<string, List<Dictionary<string, object>>>>
+            var tabele = new Dictionary<string, (string Lista, List<Dictionary<string, object>> Wiersze)>
             {
-                { "categories", new KeyValuePair<string, List<Dictionary<string, object>>>("categories", Kategorie) },
-                { "producers", new KeyValuePair<string, List<Dictionary<string, object>>>("producers", Producenci) },
-                { "units", new KeyValuePair<string, List<Dictionary<string, object>>>("units", Jednostki) },
-                { "products", new KeyValuePair<string, List<Dictionary<string, object>>>("products", Produkty) },
-                { "productsToCategories", new KeyValuePair<string, List<Dictionary<string, object>>>("products_to_categories", ProduktyWKategoriach) },
-                { "gallery", new KeyValuePair<string, List<Dictionary<string, object>>>("gallery", Galeria) },
+                { "categories", ("categories", Kategorie) },
+                { "producers", ("producers", Producenci) },
+                { "units", ("units", Jednostki) },
+                { "products", ("products", Produkty) },
+                { "productsToCategories", ("products_to_categories", ProduktyWKategoriach) },
+                { "gallery", ("gallery", Galeria) },
             };
 
             if (modul == "hello" && metoda == "hello")
                 return new Dictionary<string, object> { { "hello", parametry.ContainsKey("name") ? parametry["name"] : "" } };
             if (tabele.ContainsKey(modul) && metoda == "count")
-                return Liczba(tabele[modul].Value.Count);
+                return Liczba(tabele[modul].Wiersze.Count);
             if (tabele.ContainsKey(modul) && metoda == "select")
             {
                 int od = opcje.ContainsKey("offset") ? int.Parse(opcje["offset"]) : 0;
                 int ile = opcje.ContainsKey("limit") ? int.Parse(opcje["limit"]) : int.MaxValue;
-                var strona = tabele[modul].Value.Skip(od).Take(ile).ToList();
-                return new Dictionary<string, object> { { "count", strona.Count }, { tabele[modul].Key, strona } };
+                var strona = tabele[modul].Wiersze.Skip(od).Take(ile).ToList();
+                return new Dictionary<string, object> { { "count", strona.Count }, { tabele[modul].Lista, strona } };
             }
 
             switch (modul + "." + metoda)
