@@ -468,7 +468,7 @@ namespace RedCartSklep
         /// <returns></returns>
         public static int addProducer(string klucz, string nazwaProducenta)
         {
-            Object o = RedCartLib.sendApiRequest(klucz, "producers", "add", "parameters[][pr_name]=" + nazwaProducenta); // wywolanie servisa
+            Object o = RedCartLib.sendApiRequest(klucz, "producers", "add", "parameters[][pr_name]=" + nazwaProducenta.Replace("&", " ")); // wywolanie servisa
 
             if (o is Dictionary<string, object>)
             {

@@ -30,10 +30,10 @@ namespace RedCartSklep.Tests
             {
                 string zdjecie = sklep.ZapiszZdjecie("kubek.png");
                 sklep.ZapiszTowary("towary.xml",
-                    Towar("P1", "10.50", "5", "23", "Firma X", "A / B / C;D", zdjecie),
+                    Towar("P1", "10.50", "5", "23", "Kowalski &amp; Syn", "A / B / C;D", zdjecie),
                     Towar("P2", "0", "5", "23", "Firma Y", "A / F"),
                     Towar("P3", "7", "0", "23", "Firma Z", "A / E"),
-                    Towar("P4", "3.20", "2", "8", "Firma X", "D"));
+                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"));
                 var wtyczka = ZastepczySklep.Wtyczka();
 
                 wtyczka.ZaimportujDużąPaczkęNaSklepie(wtyczka.ITranslacjaDuzaPaczka());
@@ -44,8 +44,9 @@ namespace RedCartSklep.Tests
                 Assert.Equal(a + "/" + b + "/" + c, kategorie["C"]);
                 Assert.Equal(d.ToString(), kategorie["D"]);
 
-                Assert.Equal(new[] { "Firma X" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
-                int firmaX = (int)sklep.Serwer.Producenci[0]["id"];
+                // '&' would start a new form field, so the name is sent with a space in its place.
+                Assert.Equal(new[] { "Kowalski   Syn" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
+                int kowalskiISyn = (int)sklep.Serwer.Producenci[0]["id"];
 
                 Assert.Equal(new[] { "P1", "P4" }, sklep.Serwer.Produkty.Select(p => (string)p["fk_symbol"]));
                 var p1 = sklep.Produkt("P1");
@@ -54,10 +55,10 @@ namespace RedCartSklep.Tests
                 Assert.Equal("5", p1["quantity"]);
                 Assert.Equal("1.23", p1["tax_value"]);
                 Assert.Equal("590P1", p1["ean"]);
-                Assert.Equal(firmaX.ToString(), p1["producer_id"]);
+                Assert.Equal(kowalskiISyn.ToString(), p1["producer_id"]);
                 Assert.Equal("Dodatkowy" + Environment.NewLine + "Opis P1", p1["products_description"]);
                 int idP1 = (int)p1["products_id"], idP4 = (int)sklep.Produkt("P4")["products_id"];
-                Assert.Equal(firmaX.ToString(), sklep.Produkt("P4")["producer_id"]);
+                Assert.Equal(kowalskiISyn.ToString(), sklep.Produkt("P4")["producer_id"]);
 
                 var powiazania = sklep.Serwer.ProduktyWKategoriach.Select(p => (int)p["products_id"] + ":" + (int)p["categories_id"]).OrderBy(p => p);
                 Assert.Equal(new[] { idP1 + ":" + c, idP1 + ":" + d, idP4 + ":" + d }.OrderBy(p => p), powiazania);
@@ -69,8 +70,8 @@ namespace RedCartSklep.Tests
 
                 // A second run finds the products by fk_symbol and updates them.
                 sklep.ZapiszTowary("towary.xml",
-                    Towar("P1", "12.00", "9", "23", "Firma X", "A / B / C;D", zdjecie),
-                    Towar("P4", "3.20", "2", "8", "Firma X", "D"));
+                    Towar("P1", "12.00", "9", "23", "Kowalski &amp; Syn", "A / B / C;D", zdjecie),
+                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"));
                 wtyczka.ZaimportujDużąPaczkęNaSklepie(wtyczka.ITranslacjaDuzaPaczka());
 
                 Assert.Equal(2, sklep.Serwer.Produkty.Count);
@@ -78,7 +79,7 @@ namespace RedCartSklep.Tests
                 Assert.Equal("12.00", sklep.Produkt("P1")["products_price_brutto"]);
                 Assert.Equal("9", sklep.Produkt("P1")["quantity"]);
                 Assert.Equal(4, sklep.Serwer.Kategorie.Count);
-                Assert.Single(sklep.Serwer.Producenci);
+                Assert.Equal(new[] { "Kowalski   Syn" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
                 Assert.Equal(3, sklep.Serwer.ProduktyWKategoriach.Count);
                 Assert.Single(sklep.Serwer.Galeria);
             }
