@@ -27,9 +27,21 @@ namespace RedCartApi
         /// <summary>The decoded photo files, by photo id.</summary>
         public readonly Dictionary<int, byte[]> PlikiZdjec = new Dictionary<int, byte[]>();
 
+        /// <summary>Each module's table, by module name, with the list's name in a select answer.</summary>
+        private readonly Dictionary<string, (string Lista, List<Dictionary<string, object>> Wiersze)> tabele;
+
         public SerwerApi(string klucz)
         {
             this.klucz = klucz;
+            tabele = new Dictionary<string, (string Lista, List<Dictionary<string, object>> Wiersze)>
+            {
+                { "categories", ("categories", Kategorie) },
+                { "producers", ("producers", Producenci) },
+                { "units", ("units", Jednostki) },
+                { "products", ("products", Produkty) },
+                { "productsToCategories", ("products_to_categories", ProduktyWKategoriach) },
+                { "gallery", ("gallery", Galeria) },
+            };
         }
 
         public void Start(string prefiks)
@@ -122,15 +134,6 @@ namespace RedCartApi
 
             string modul = pola.ContainsKey("module") ? pola["module"] : "";
             string metoda = pola.ContainsKey("method") ? pola["method"] : "";
-            var tabele = new Dictionary<string, (string Lista, List<Dictionary<string, object>> Wiersze)>
-            {
-                { "categories", ("categories", Kategorie) },
-                { "producers", ("producers", Producenci) },
-                { "units", ("units", Jednostki) },
-                { "products", ("products", Produkty) },
-                { "productsToCategories", ("products_to_categories", ProduktyWKategoriach) },
-                { "gallery", ("gallery", Galeria) },
-            };
 
             if (modul == "hello" && metoda == "hello")
                 return new Dictionary<string, object> { { "hello", parametry.ContainsKey("name") ? parametry["name"] : "" } };
