@@ -48,9 +48,13 @@ namespace RedCartSklep
             {
                 name = słownik["name"].ToString();
             }
-            if (słownik.ContainsKey("pres_id"))
+            if (słownik.ContainsKey("lang_id"))
             {
-                pres_id = Convert.ToInt32(słownik["pres_id"]);
+                lang_id = Convert.ToInt32(słownik["lang_id"]);
+            }
+            if (słownik.ContainsKey("active"))
+            {
+                active = Convert.ToInt32(słownik["active"]);
             }
             if (słownik.ContainsKey("categories"))
             {

@@ -29,28 +29,27 @@ namespace RedCartSklep
             string temp = kategorie;
             foreach (string kategoria in temp.Split(new char[] { ';' }))
             {
-                // The separator is chosen from the whole string, so any backslash anywhere makes
-                // every path split on backslash.
-                char podzial = kategorie.Contains("\\") ? '\\' : '/';
+                // The separator is chosen for each path, so "A\B;C / D" splits both paths.
+                char podzial = kategoria.Contains("\\") ? '\\' : '/';
                 string[] podzialonekategorie = kategoria.Split(new char[] { podzial });
                 string nazwaszukanejkategorii = "";
                 foreach (string podkategoria in podzialonekategorie)
                 {
                     // Segments are rejoined as " / " with trimmed names, the same form used by the
-                    // keys from StworzNormalnaListeZKategoriami.
-                    nazwaszukanejkategorii += string.IsNullOrEmpty(nazwaszukanejkategorii) ? podkategoria.Trim() : " " + podzial + " " + podkategoria.Trim();
+                    // keys from StworzNormalnaListeZKategoriami, whichever separator the path uses.
+                    nazwaszukanejkategorii += string.IsNullOrEmpty(nazwaszukanejkategorii) ? podkategoria.Trim() : " / " + podkategoria.Trim();
                 }
                 // Tries the full path, then shortens it: for "A / B / C" it looks up "A / B / C",
                 // then "A / B", so the deepest known ancestor wins.
-                foreach (string podkategoria in (podzialonekategorie as string[]))
+                foreach (string podkategoria in (podzialonekategorie as string[]).Reverse())
                 {
                     if (dodaneKategorie.ContainsKey(nazwaszukanejkategorii))
                     {
-                        nazwaKategorii = nazwaszukanejkategorii.Split(new char[] { podzial }).Last<string>().Trim();
+                        nazwaKategorii = nazwaszukanejkategorii.Split(new string[] { " / " }, StringSplitOptions.None).Last<string>().Trim();
                         return dodaneKategorie[nazwaszukanejkategorii];
                     }
                     string podkategoriatrim = podkategoria.Trim();
-                    nazwaszukanejkategorii = nazwaszukanejkategorii.Replace((" " + podzial + " " + podkategoriatrim), "");
+                    nazwaszukanejkategorii = nazwaszukanejkategorii.Remove(Math.Max(0, nazwaszukanejkategorii.Length - (" / " + podkategoriatrim).Length));
                 }
             }
             // Fallback walks the tree from the root named like the first segment of the last path;
@@ -58,7 +57,7 @@ namespace RedCartSklep
             int aktualneIDkategorii = 0;
             try
             {
-                char podzial = temp.Contains("\\") ? '\\' : '/';
+                char podzial = temp.Split(new char[] { ';' }).Last().Contains("\\") ? '\\' : '/';
                 string[] podzialonekategorie =temp.Split(new char[] { ';' }).Last().Split(new char[] { podzial });
                 KategorieDrzewo drzewoKategorii2 = drzewoKategorii.FirstOrDefault(a => a.name == podzialonekategorie.First().Trim());
                 aktualneIDkategorii = drzewoKategorii2.id;
@@ -66,13 +65,13 @@ namespace RedCartSklep
                 foreach (string kategoria in podzialonekategorie)
                 {
                     var kategoria2 = kategoria;
-                    // Children are searched only under the root node, never under the child just
-                    // matched.
+                    // Children are searched under the node matched last, starting at the root.
                     var wybranaKategoria = drzewoKategorii2.children.FirstOrDefault(a => (aktualneIDkategorii != 0) && (a.name == kategoria2.Trim()));
                     if (wybranaKategoria != null)
                     {
                         aktualneIDkategorii = wybranaKategoria.id;
                         nazwaKategorii2 = wybranaKategoria.name;
+                        drzewoKategorii2 = wybranaKategoria;
                     }
 
                 }
@@ -144,8 +143,8 @@ namespace RedCartSklep
         }
         private static Dictionary<string, int> PobierzKategorieZDrzewa(KategorieDrzewo drzewo, string nazwaPoprzednich)
         {
-            // Paths always use " / " here, so backslash group names only match keys the sync
-            // itself added.
+            // Paths always use " / " here, the form group paths are joined in whichever separator
+            // they use.
             string dodawanaKategoria = (string.IsNullOrEmpty(nazwaPoprzednich) ? "" : nazwaPoprzednich + " / ") + drzewo.name;
             Dictionary<string, int> listadodanychkategoriilokalnych = new Dictionary<string, int>(10000);
             listadodanychkategoriilokalnych.Add(dodawanaKategoria, drzewo.id);
@@ -195,7 +194,7 @@ namespace RedCartSklep
                         string[] podzialonekategorie = kategoria.Split(new char[] { podzial });
                         for (int i = 0; i < podzialonekategorie.Length; i++)
                         {
-                            pelnanazwakategorii += string.IsNullOrEmpty(pelnanazwakategorii) ? podzialonekategorie[i].Trim() : " " + podzial + " " + podzialonekategorie[i].Trim();
+                            pelnanazwakategorii += string.IsNullOrEmpty(pelnanazwakategorii) ? podzialonekategorie[i].Trim() : " / " + podzialonekategorie[i].Trim();
                             //czy taka kategoria jest
                             int parentid = 0;
                             // The parent id is that of the previous level; for the first level the

@@ -319,9 +319,9 @@ namespace RedCartSklep
             foreach (var item in produkty)
             {
                 string parameters = "parameters["+nrPaczki+"]";
-                // The name is not URL-encoded, so '&' is replaced to keep it from splitting the
-                // form body into a new field.
-                string name = parameters+ "[products_name]=" + item.Towar.NazwaTowaru.Replace("&", " ");
+                // '&' is sent as a space, as in addProducer; the name is URL-encoded so that '+' and '%'
+                // reach the shop unchanged.
+                string name = parameters+ "[products_name]=" + HttpUtility.UrlEncode(item.Towar.NazwaTowaru.Replace("&", " "));
                 // First() throws when DodatkoweOpisy is empty, so every product must have at least
                 // one extra description. That first description goes before the main description.
                 string desc = parameters + "[products_description]=" + HttpUtility.UrlEncode(item.Towar.DodatkoweOpisy.First().Value + Environment.NewLine + item.Towar.Opis);
@@ -335,10 +335,10 @@ namespace RedCartSklep
                 string producerid = parameters + "[producer_id]=" + item.IDProducenta;
                 // A missing weight is sent as 0.
                 string weight = parameters + "[weight]=" + (item.Towar.Masa == null ? "0" : item.Towar.Masa.Value.ToString().Replace(",", "."));
-                string towarsymbol = parameters + "[products_symbol]=" + item.Towar.Symbol;
-                string productsmodel = parameters + "[fk_symbol]=" + item.Towar.Symbol;
+                string towarsymbol = parameters + "[products_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
+                string productsmodel = parameters + "[fk_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
                 string ilosc = parameters + "[quantity]=" + item.Towar.StanDostepnyTowaru;
-                string productsModel = parameters + "[products_model]=" + item.Towar.Symbol;
+                string productsModel = parameters + "[products_model]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
                 // products_id is sent only when the product already has a shop id, which is what
                 // lets the update method find the product.
                 string produkty_id = item.IDTowaru == null ? "" : parameters + "[products_id]=" + item.IDTowaru;
@@ -375,8 +375,8 @@ namespace RedCartSklep
             {
                 string parameters = "parameters[" + nrPaczki + "]";
                 string cenabrutto = parameters + "[products_price_brutto]=" + item.Towar.CenaBrutto.ToString().Replace(",", ".");
-                string towarsymbol = parameters + "[products_symbol]=" + item.Towar.Symbol;
-                string productsmodel = parameters + "[fk_symbol]=" + item.Towar.Symbol;
+                string towarsymbol = parameters + "[products_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
+                string productsmodel = parameters + "[fk_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
                 string ilosc = parameters + "[quantity]=" + item.Towar.StanDostepnyTowaru;
                 string produkty_id = item.IDTowaru == null ? "" : parameters + "[products_id]=" + item.IDTowaru;
 
@@ -468,7 +468,7 @@ namespace RedCartSklep
         /// <returns></returns>
         public static int addProducer(string klucz, string nazwaProducenta)
         {
-            Object o = RedCartLib.sendApiRequest(klucz, "producers", "add", "parameters[][pr_name]=" + nazwaProducenta.Replace("&", " ")); // wywolanie servisa
+            Object o = RedCartLib.sendApiRequest(klucz, "producers", "add", "parameters[][pr_name]=" + HttpUtility.UrlEncode(nazwaProducenta.Replace("&", " "))); // wywolanie servisa
 
             if (o is Dictionary<string, object>)
             {

@@ -63,6 +63,7 @@ namespace RedCartSklep
             if (o.ContainsKey("products_model")) products_model = o["products_model"].ToString();
             if (o.ContainsKey("ean")) ean = o["ean"].ToString();
             if (o.ContainsKey("deliverer_code")) deliverer_code = o["deliverer_code"].ToString();
+            if (o.ContainsKey("products_status")) products_status = o["products_status"].ToString();
             // Every "1." substring is removed, so "1.23" becomes "23". The result stays a string,
             // not a number.
             if (o.ContainsKey("tax_value")) tax_value = o["tax_value"].ToString().Replace("1.","");
@@ -71,14 +72,15 @@ namespace RedCartSklep
         }
 
         /// <summary>
-        /// Only products_id and tax_value are emitted. Both are taken from produkt.ProducentID.
+        /// Only products_id and tax_value are emitted: products_id is taken from produkt.ProducentID,
+        /// tax_value is the VAT rate in the "1.23" form that setProduct sends.
         /// </summary>
         public Dictionary<String, Object> TowarDictionary(Towar produkt)
         {
             return new Dictionary<String, object>
             {
                 { "products_id", produkt.ProducentID },
-                { "tax_value", produkt.ProducentID }
+                { "tax_value", "1." + ((int)produkt.StawkaVAT).ToString("00") }
             };
         }
     }

@@ -17,7 +17,7 @@ namespace RedCartSklep.Tests
         [Fact]
         public void RekordySklepuSaOdczytywane()
         {
-            var zamowienie = new Zamówienia(Rekord(@"{""order_id"":""15"",""user_id"":3,""date"":""2026-11-02 10:15:00"",""sum"":""123,45"",
+            var zamowienie = new Zamówienia(Rekord(@"{""order_id"":""15"",""user_id"":3,""date"":""2026-11-02 10:15:00"",""sum"":""123,45"",""currency_rate"":""4.3215"",
                 ""shipping_cost"":15.5,""email"":""jan@example.pl"",""paid"":""0.00"",
                 ""billingAddress"":{""type"":1,""firstname"":""Jan"",""city"":""Kraków"",""tax_id"":""1234563218""},
                 ""deliveryAddress"":{""type"":2,""firstname"":""Anna"",""postcode"":""30-001""},
@@ -26,6 +26,7 @@ namespace RedCartSklep.Tests
             Assert.Equal(15, zamowienie.order_id);
             Assert.Equal(2026, zamowienie.date.Year);
             Assert.Equal(123.45m, zamowienie.sum);
+            Assert.Equal(4.3215m, zamowienie.currency_rate);
             Assert.Equal(15.5m, zamowienie.shipping_cost);
             Assert.Equal("Kraków", zamowienie.billingAddress.city);
             Assert.Equal("1234563218", zamowienie.billingAddress.tax_id);
@@ -36,10 +37,14 @@ namespace RedCartSklep.Tests
             Assert.Equal(99.9m, zamowienie.products[1].price);
             Assert.Equal(0.35m, zamowienie.products[1].weight);
 
-            var platnosc = new Płatności(Rekord(@"{""payment_id"":2,""name"":""Przelew"",""translations"":{""pl_PL"":{""title"":""Przelew bankowy"",""active"":1,""lang_id"":1}}}"));
+            var platnosc = new Płatności(Rekord(@"{""payment_id"":2,""name"":""Przelew"",""translations"":{""pl_PL"":{""title"":""Przelew bankowy"",""description"":null,""notify"":null,""active"":1,""lang_id"":1}}}"));
             Assert.Equal(2, platnosc.payment_id);
             Assert.Equal("Przelew bankowy", platnosc.translations["pl_PL"].title);
             Assert.Equal(1, platnosc.translations["pl_PL"].active);
+            Assert.Null(platnosc.translations["pl_PL"].description);
+            // Translations without a Polish entry, or sent as an empty array, leave none.
+            Assert.Empty(new Płatności(Rekord(@"{""payment_id"":3,""translations"":{""en_GB"":{""title"":""Transfer""}}}")).translations);
+            Assert.Empty(new Płatności(Rekord(@"{""payment_id"":4,""translations"":[]}")).translations);
 
             var dostawa = new Dostawa(Rekord(@"{""shipping_id"":4,""name"":""Kurier"",""cost"":""15,50"",""max_weight"":30.5,
                 ""ranges"":{""weight_id"":1,""shipping_id"":4,""from"":""0"",""to"":""10,5"",""price"":12.99}}"));
@@ -53,9 +58,11 @@ namespace RedCartSklep.Tests
             Assert.Equal(23.0, podatek.value);
             Assert.Equal("VAT 23%", podatek.name);
 
-            var grupa = new Atrybuty(Rekord(@"{""pres_id"":5,""name"":""Kolor"",""categories"":[1,""2""],
+            var grupa = new Atrybuty(Rekord(@"{""pres_id"":5,""name"":""Kolor"",""lang_id"":2,""active"":1,""categories"":[1,""2""],
                 ""attributes"":[{""attribute_id"":7,""name"":""Czerwony"",""type"":1,""default"":""0""},{""attribute_id"":8,""name"":""Zielony"",""order"":2}]}"));
             Assert.Equal(5, grupa.pres_id);
+            Assert.Equal(2, grupa.lang_id);
+            Assert.Equal(1, grupa.active);
             Assert.Equal(new[] { 1, 2 }, grupa.categories);
             Assert.Equal(new[] { "Czerwony", "Zielony" }, grupa.attributes.Select(a => a.name));
             Assert.Equal("0", grupa.attributes[0].default_);

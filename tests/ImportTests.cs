@@ -33,7 +33,8 @@ namespace RedCartSklep.Tests
                     Towar("P1", "10.50", "5", "23", "Kowalski &amp; Syn", "A / B / C;D", zdjecie),
                     Towar("P2", "0", "5", "23", "Firma Y", "A / F"),
                     Towar("P3", "7", "0", "23", "Firma Z", "A / E"),
-                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"));
+                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"),
+                    Towar("P+5", "4", "1", "23", "Firma+", @"A\B\C"));
                 var wtyczka = ZastepczySklep.Wtyczka();
 
                 wtyczka.ZaimportujDużąPaczkęNaSklepie(wtyczka.ITranslacjaDuzaPaczka());
@@ -45,10 +46,11 @@ namespace RedCartSklep.Tests
                 Assert.Equal(d.ToString(), kategorie["D"]);
 
                 // '&' would start a new form field, so the name is sent with a space in its place.
-                Assert.Equal(new[] { "Kowalski   Syn" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
+                Assert.Equal(new[] { "Kowalski   Syn", "Firma+" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
                 int kowalskiISyn = (int)sklep.Serwer.Producenci[0]["id"];
 
-                Assert.Equal(new[] { "P1", "P4" }, sklep.Serwer.Produkty.Select(p => (string)p["fk_symbol"]));
+                Assert.Equal(new[] { "P1", "P4", "P+5" }, sklep.Serwer.Produkty.Select(p => (string)p["fk_symbol"]));
+                Assert.Equal("Towar P+5", sklep.Produkt("P+5")["products_name"]);
                 var p1 = sklep.Produkt("P1");
                 Assert.Equal("Towar P1", p1["products_name"]);
                 Assert.Equal("10.50", p1["products_price_brutto"]);
@@ -57,11 +59,11 @@ namespace RedCartSklep.Tests
                 Assert.Equal("590P1", p1["ean"]);
                 Assert.Equal(kowalskiISyn.ToString(), p1["producer_id"]);
                 Assert.Equal("Dodatkowy" + Environment.NewLine + "Opis P1", p1["products_description"]);
-                int idP1 = (int)p1["products_id"], idP4 = (int)sklep.Produkt("P4")["products_id"];
+                int idP1 = (int)p1["products_id"], idP4 = (int)sklep.Produkt("P4")["products_id"], idP5 = (int)sklep.Produkt("P+5")["products_id"];
                 Assert.Equal(kowalskiISyn.ToString(), sklep.Produkt("P4")["producer_id"]);
 
                 var powiazania = sklep.Serwer.ProduktyWKategoriach.Select(p => (int)p["products_id"] + ":" + (int)p["categories_id"]).OrderBy(p => p);
-                Assert.Equal(new[] { idP1 + ":" + c, idP1 + ":" + d, idP4 + ":" + d }.OrderBy(p => p), powiazania);
+                Assert.Equal(new[] { idP1 + ":" + c, idP1 + ":" + d, idP4 + ":" + d, idP5 + ":" + c }.OrderBy(p => p), powiazania);
 
                 var foto = sklep.Serwer.Galeria.Single();
                 Assert.Equal(idP1, foto["products_id"]);
@@ -71,16 +73,17 @@ namespace RedCartSklep.Tests
                 // A second run finds the products by fk_symbol and updates them.
                 sklep.ZapiszTowary("towary.xml",
                     Towar("P1", "12.00", "9", "23", "Kowalski &amp; Syn", "A / B / C;D", zdjecie),
-                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"));
+                    Towar("P4", "3.20", "2", "8", "Kowalski &amp; Syn", "D"),
+                    Towar("P+5", "4", "1", "23", "Firma+", @"A\B\C"));
                 wtyczka.ZaimportujDużąPaczkęNaSklepie(wtyczka.ITranslacjaDuzaPaczka());
 
-                Assert.Equal(2, sklep.Serwer.Produkty.Count);
+                Assert.Equal(3, sklep.Serwer.Produkty.Count);
                 Assert.Equal(idP1, sklep.Produkt("P1")["products_id"]);
                 Assert.Equal("12.00", sklep.Produkt("P1")["products_price_brutto"]);
                 Assert.Equal("9", sklep.Produkt("P1")["quantity"]);
                 Assert.Equal(4, sklep.Serwer.Kategorie.Count);
-                Assert.Equal(new[] { "Kowalski   Syn" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
-                Assert.Equal(3, sklep.Serwer.ProduktyWKategoriach.Count);
+                Assert.Equal(new[] { "Kowalski   Syn", "Firma+" }, sklep.Serwer.Producenci.Select(p => (string)p["pr_name"]));
+                Assert.Equal(4, sklep.Serwer.ProduktyWKategoriach.Count);
                 Assert.Single(sklep.Serwer.Galeria);
             }
         }

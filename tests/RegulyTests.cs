@@ -29,7 +29,7 @@ namespace RedCartSklep.Tests
         [Fact]
         public void ZnajdzKategorieSzukaSciezkiGrupy()
         {
-            var lista = new List<Kategorie> { Kategoria(1, "1", "A"), Kategoria(2, "1/2", "B"), Kategoria(3, "1/2/3", "C"), Kategoria(4, "4", "D") };
+            var lista = new List<Kategorie> { Kategoria(1, "1", "A"), Kategoria(2, "1/2", "B"), Kategoria(3, "1/2/3", "C"), Kategoria(4, "4", "D"), Kategoria(5, "1/5", "X") };
             var drzewo = RedCartLib.getCategoriesTree("", ref lista);
             var slownik = RedCartHelper.StworzNormalnaListeZKategoriami(drzewo);
             string nazwa;
@@ -37,10 +37,14 @@ namespace RedCartSklep.Tests
             Assert.Equal(3, RedCartHelper.ZnajdźKategorie(drzewo, slownik, "A / B / C", out nazwa));
             Assert.Equal("C", nazwa);
 
+            // An unknown last level falls back to its deepest known ancestor, "A / B", not to "A / X".
+            Assert.Equal(2, RedCartHelper.ZnajdźKategorie(drzewo, slownik, "A / B / X", out nazwa));
+            Assert.Equal("B", nazwa);
+
             Assert.Equal(4, RedCartHelper.ZnajdźKategorie(drzewo, slownik, "X / Y;D", out nazwa));
             Assert.Equal("D", nazwa);
 
-            // A backslash path is not among the " / " keys, and is found by walking the tree.
+            // A backslash path is looked up under the same " / " keys.
             Assert.Equal(2, RedCartHelper.ZnajdźKategorie(drzewo, slownik, @"A\B", out nazwa));
             Assert.Equal("B", nazwa);
 
@@ -63,6 +67,7 @@ namespace RedCartSklep.Tests
 
                 Assert.Equal("1.08", sklep.Produkt("V8")["tax_value"]);
                 Assert.Equal("1.00", sklep.Produkt("V0")["tax_value"]);
+                Assert.Equal("1.08", new RedCartTowar(new Dictionary<string, object>()).TowarDictionary(towary[0].Towar)["tax_value"]);
             }
         }
 

@@ -25,7 +25,7 @@ namespace RedCartSklep.Orders
         public Int32 confirm { get; set; }
         public String notes { get; set; }
         public Int32 currency_id { get; set; }
-        public Int32 currency_rate { get; set; }
+        public Decimal currency_rate { get; set; }
         public Decimal paid { get; set; }
         public String ip_address { get; set; }
         public Decimal shipping_vat_value { get; set; }
@@ -38,7 +38,8 @@ namespace RedCartSklep.Orders
 
         /// <summary>
         /// Convert.ToInt32 turns a null value into 0, but a non-numeric string throws. The money
-        /// fields go through Helpers.ParserPrzecinekKropka and keep its decimal result.
+        /// fields and the currency rate go through Helpers.ParserPrzecinekKropka and keep its
+        /// decimal result.
         /// </summary>
         public Zamówienia(Dictionary<String, Object> o)
         {
@@ -57,7 +58,7 @@ namespace RedCartSklep.Orders
             if (o.ContainsKey("confirm")) confirm = Convert.ToInt32(o["confirm"]);
             if (o.ContainsKey("notes")) notes = o["notes"].ToString();
             if (o.ContainsKey("currency_id")) currency_id = Convert.ToInt32(o["currency_id"]);
-            if (o.ContainsKey("currency_rate")) currency_rate = Convert.ToInt32(o["currency_rate"]);
+            if (o.ContainsKey("currency_rate")) currency_rate = Helpers.ParserPrzecinekKropka(o["currency_rate"].ToString());
             if (o.ContainsKey("paid")) paid = Helpers.ParserPrzecinekKropka(o["paid"].ToString());
             if (o.ContainsKey("ip_address")) ip_address = o["ip_address"].ToString();
             if (o.ContainsKey("shipping_vat_value")) shipping_vat_value = Helpers.ParserPrzecinekKropka(o["shipping_vat_value"].ToString());

@@ -44,15 +44,16 @@ namespace RedCartSklep.Platnosci
             {
                 name = o["name"].ToString();
             }
-            // Only the "pl_PL" entry is read; a translations value without that key throws
-            // KeyNotFoundException.
+            // Only the "pl_PL" entry is read; translations without it, or sent as an empty array,
+            // leave the dictionary empty.
             if (o.ContainsKey("translations"))
             {
                 // Other locales sent by the shop are dropped, so the dictionary holds one entry at
                 // most.
                 translations = new Dictionary<string,Translations>(1000);
                 var translationsD=o["translations"] as Dictionary<string, object>;
-                translations.Add("pl_PL", new Translations(translationsD["pl_PL"] as Dictionary<string, object>));
+                if (translationsD != null && translationsD.ContainsKey("pl_PL"))
+                    translations.Add("pl_PL", new Translations(translationsD["pl_PL"] as Dictionary<string, object>));
             }
         }        
     }
@@ -71,8 +72,7 @@ namespace RedCartSklep.Platnosci
             public int lang_id { get; set; }
 
             /// <summary>
-            /// String keys present with a null value throw on ToString, so fields that may be empty
-            /// need a non-null value.
+            /// String keys present with a null value leave the field null.
             /// </summary>
             public Translations(Dictionary<string, object> o)
             {
@@ -86,23 +86,23 @@ namespace RedCartSklep.Platnosci
                 }
                 if (o.ContainsKey("title"))
                 {
-                    title = o["title"].ToString();
+                    title = o["title"]?.ToString();
                 }
                 if (o.ContainsKey("description"))
                 {
-                    description = o["description"].ToString();
+                    description = o["description"]?.ToString();
                 }
                 if (o.ContainsKey("title"))
                 {
-                    title = o["title"].ToString();
+                    title = o["title"]?.ToString();
                 }
                 if (o.ContainsKey("notify"))
                 {
-                    notify = o["notify"].ToString();
+                    notify = o["notify"]?.ToString();
                 }
                 if (o.ContainsKey("notify_mail"))
                 {
-                    notify_mail = o["notify_mail"].ToString();
+                    notify_mail = o["notify_mail"]?.ToString();
                 }
                 if (o.ContainsKey("active"))
                 {
