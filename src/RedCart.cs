@@ -45,7 +45,7 @@ namespace RedCartSklep
                 {
                     if (dodaneKategorie.ContainsKey(nazwaszukanejkategorii))
                     {
-                        nazwaKategorii = nazwaszukanejkategorii.Split(new string[] { " / " }, StringSplitOptions.None).Last<string>().Trim();
+                        nazwaKategorii = podkategoria.Trim();
                         return dodaneKategorie[nazwaszukanejkategorii];
                     }
                     string podkategoriatrim = podkategoria.Trim();
@@ -57,8 +57,9 @@ namespace RedCartSklep
             int aktualneIDkategorii = 0;
             try
             {
-                char podzial = temp.Split(new char[] { ';' }).Last().Contains("\\") ? '\\' : '/';
-                string[] podzialonekategorie =temp.Split(new char[] { ';' }).Last().Split(new char[] { podzial });
+                string ostatniaSciezka = temp.Split(new char[] { ';' }).Last();
+                char podzial = ostatniaSciezka.Contains("\\") ? '\\' : '/';
+                string[] podzialonekategorie = ostatniaSciezka.Split(new char[] { podzial });
                 KategorieDrzewo drzewoKategorii2 = drzewoKategorii.FirstOrDefault(a => a.name == podzialonekategorie.First().Trim());
                 aktualneIDkategorii = drzewoKategorii2.id;
                 nazwaKategorii2 = drzewoKategorii2.name;
@@ -143,8 +144,8 @@ namespace RedCartSklep
         }
         private static Dictionary<string, int> PobierzKategorieZDrzewa(KategorieDrzewo drzewo, string nazwaPoprzednich)
         {
-            // Paths always use " / " here, the form group paths are joined in whichever separator
-            // they use.
+            // Paths always use " / " here, the form in which ZnajdźKategorie and
+            // DodajBrakujaceKategorie join group paths whatever their separator.
             string dodawanaKategoria = (string.IsNullOrEmpty(nazwaPoprzednich) ? "" : nazwaPoprzednich + " / ") + drzewo.name;
             Dictionary<string, int> listadodanychkategoriilokalnych = new Dictionary<string, int>(10000);
             listadodanychkategoriilokalnych.Add(dodawanaKategoria, drzewo.id);

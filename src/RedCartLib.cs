@@ -335,10 +335,11 @@ namespace RedCartSklep
                 string producerid = parameters + "[producer_id]=" + item.IDProducenta;
                 // A missing weight is sent as 0.
                 string weight = parameters + "[weight]=" + (item.Towar.Masa == null ? "0" : item.Towar.Masa.Value.ToString().Replace(",", "."));
-                string towarsymbol = parameters + "[products_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
-                string productsmodel = parameters + "[fk_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
+                string symbol = HttpUtility.UrlEncode(item.Towar.Symbol);
+                string towarsymbol = parameters + "[products_symbol]=" + symbol;
+                string productsmodel = parameters + "[fk_symbol]=" + symbol;
                 string ilosc = parameters + "[quantity]=" + item.Towar.StanDostepnyTowaru;
-                string productsModel = parameters + "[products_model]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
+                string productsModel = parameters + "[products_model]=" + symbol;
                 // products_id is sent only when the product already has a shop id, which is what
                 // lets the update method find the product.
                 string produkty_id = item.IDTowaru == null ? "" : parameters + "[products_id]=" + item.IDTowaru;
@@ -375,8 +376,9 @@ namespace RedCartSklep
             {
                 string parameters = "parameters[" + nrPaczki + "]";
                 string cenabrutto = parameters + "[products_price_brutto]=" + item.Towar.CenaBrutto.ToString().Replace(",", ".");
-                string towarsymbol = parameters + "[products_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
-                string productsmodel = parameters + "[fk_symbol]=" + HttpUtility.UrlEncode(item.Towar.Symbol);
+                string symbol = HttpUtility.UrlEncode(item.Towar.Symbol);
+                string towarsymbol = parameters + "[products_symbol]=" + symbol;
+                string productsmodel = parameters + "[fk_symbol]=" + symbol;
                 string ilosc = parameters + "[quantity]=" + item.Towar.StanDostepnyTowaru;
                 string produkty_id = item.IDTowaru == null ? "" : parameters + "[products_id]=" + item.IDTowaru;
 
