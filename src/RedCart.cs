@@ -20,14 +20,13 @@ namespace RedCartSklep
         /// </summary>
         public static int ZnajdźKategorie(List<KategorieDrzewo> drzewoKategorii, Dictionary<string,int> dodaneKategorie, string kategorie, out string nazwaKategorii)
         {
-            string nazwaKategorii2 = "";
+            string nazwaZnalezionejKategorii = "";
             if (string.IsNullOrEmpty(kategorie))
             {
                 nazwaKategorii = "";
                 return 0;
             }
-            string temp = kategorie;
-            foreach (string kategoria in temp.Split(new char[] { ';' }))
+            foreach (string kategoria in kategorie.Split(new char[] { ';' }))
             {
                 // The separator is chosen for each path, so "A\B;C / D" splits both paths.
                 char podzial = kategoria.Contains("\\") ? '\\' : '/';
@@ -41,7 +40,7 @@ namespace RedCartSklep
                 }
                 // Tries the full path, then shortens it: for "A / B / C" it looks up "A / B / C",
                 // then "A / B", so the deepest known ancestor wins.
-                foreach (string podkategoria in (podzialonekategorie as string[]).Reverse())
+                foreach (string podkategoria in podzialonekategorie.Reverse())
                 {
                     if (dodaneKategorie.ContainsKey(nazwaszukanejkategorii))
                     {
@@ -57,30 +56,29 @@ namespace RedCartSklep
             int aktualneIDkategorii = 0;
             try
             {
-                string ostatniaSciezka = temp.Split(new char[] { ';' }).Last();
+                string ostatniaSciezka = kategorie.Split(new char[] { ';' }).Last();
                 char podzial = ostatniaSciezka.Contains("\\") ? '\\' : '/';
                 string[] podzialonekategorie = ostatniaSciezka.Split(new char[] { podzial });
-                KategorieDrzewo drzewoKategorii2 = drzewoKategorii.FirstOrDefault(a => a.name == podzialonekategorie.First().Trim());
-                aktualneIDkategorii = drzewoKategorii2.id;
-                nazwaKategorii2 = drzewoKategorii2.name;
+                KategorieDrzewo biezacaKategoria = drzewoKategorii.FirstOrDefault(a => a.name == podzialonekategorie.First().Trim());
+                aktualneIDkategorii = biezacaKategoria.id;
+                nazwaZnalezionejKategorii = biezacaKategoria.name;
                 foreach (string kategoria in podzialonekategorie)
                 {
-                    var kategoria2 = kategoria;
                     // Children are searched under the node matched last, starting at the root.
-                    var wybranaKategoria = drzewoKategorii2.children.FirstOrDefault(a => (aktualneIDkategorii != 0) && (a.name == kategoria2.Trim()));
+                    var wybranaKategoria = biezacaKategoria.children.FirstOrDefault(a => (aktualneIDkategorii != 0) && (a.name == kategoria.Trim()));
                     if (wybranaKategoria != null)
                     {
                         aktualneIDkategorii = wybranaKategoria.id;
-                        nazwaKategorii2 = wybranaKategoria.name;
-                        drzewoKategorii2 = wybranaKategoria;
+                        nazwaZnalezionejKategorii = wybranaKategoria.name;
+                        biezacaKategoria = wybranaKategoria;
                     }
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
-            nazwaKategorii = nazwaKategorii2;
+            nazwaKategorii = nazwaZnalezionejKategorii;
             return aktualneIDkategorii;
         }
 
@@ -151,14 +149,14 @@ namespace RedCartSklep
             listadodanychkategoriilokalnych.Add(dodawanaKategoria, drzewo.id);
             if (drzewo.children != null && drzewo.children.Count > 0)
             {
-                foreach (KategorieDrzewo drzewowlasciwekategorieczyscicpierdoly in drzewo.children)
+                foreach (KategorieDrzewo podkategoria in drzewo.children)
                 {
-                    Dictionary<string, int> listadodanychkategoriilokalnychwlasciwekategorieczyscicpierdoly = PobierzKategorieZDrzewa(drzewowlasciwekategorieczyscicpierdoly, dodawanaKategoria);
-                    foreach (KeyValuePair<string, int> dodanakategoriaachwlasciwekategorieczyscicpierdoly in listadodanychkategoriilokalnychwlasciwekategorieczyscicpierdoly)
+                    Dictionary<string, int> listadodanychpodkategorii = PobierzKategorieZDrzewa(podkategoria, dodawanaKategoria);
+                    foreach (KeyValuePair<string, int> dodanapodkategoria in listadodanychpodkategorii)
                     {
-                        if (!listadodanychkategoriilokalnych.ContainsKey(dodanakategoriaachwlasciwekategorieczyscicpierdoly.Key))
+                        if (!listadodanychkategoriilokalnych.ContainsKey(dodanapodkategoria.Key))
                         {
-                            listadodanychkategoriilokalnych.Add(dodanakategoriaachwlasciwekategorieczyscicpierdoly.Key, dodanakategoriaachwlasciwekategorieczyscicpierdoly.Value);
+                            listadodanychkategoriilokalnych.Add(dodanapodkategoria.Key, dodanapodkategoria.Value);
                         }
                     }
                 }
@@ -216,13 +214,13 @@ namespace RedCartSklep
                                 }
                                 // Only the trimmed last segment is sent, so the shop gets the name
                                 // under the parent id rather than the full path.
-                                int idNowejKateogrii = RedCartLib.addCategory(kluczsesji, podzialonekategorie[i].Trim(), parentid);
+                                int idNowejKategorii = RedCartLib.addCategory(kluczsesji, podzialonekategorie[i].Trim(), parentid);
 
                                 //przesyłam i dodaję jeżeli rzeczywiście istnieje
-                                if (idNowejKateogrii > 0)
+                                if (idNowejKategorii > 0)
                                 {
-                                    Log.Tip(string.Format("Dodano kagorię {0} o id {1}", podzialonekategorie[i], idNowejKateogrii),true);
-                                    listaDodanychKategorii.Add(pelnanazwakategorii, idNowejKateogrii);
+                                    Log.Tip(string.Format("Dodano kagorię {0} o id {1}", podzialonekategorie[i], idNowejKategorii),true);
+                                    listaDodanychKategorii.Add(pelnanazwakategorii, idNowejKategorii);
                                 }
                             }
                             zmiennaporownawcza = pelnanazwakategorii;
