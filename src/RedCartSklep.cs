@@ -436,8 +436,8 @@ namespace RedCartSklep
         {
             if ((dodane > 0 && dodane % 199 == 0) || (i == produktyXML.Count - 1))
             {
-                var dodaneTowary = RedCartLib.addProduct(Konfiguracja.KluczSklepu, noweTowary);
-                Log.Tip("Dodano " + dodaneTowary + " towarów");
+                var ileDodano = RedCartLib.addProduct(Konfiguracja.KluczSklepu, noweTowary);
+                Log.Tip("Dodano " + ileDodano + " towarów");
                 noweTowary = new List<BuforTowaru>(200);
                 dodane = 0;
             }
@@ -449,8 +449,8 @@ namespace RedCartSklep
         {
             if ((aktualizowane > 0 && aktualizowane % 199 == 0) || (i == produktyXML.Count - 1))
             {
-                var aktulizowaneTowary = RedCartLib.saveProduct(Konfiguracja.KluczSklepu, aktualizowaneTowary);
-                Log.Tip("Zaktualizowano " + aktulizowaneTowary + " towarów");
+                var ileZaktualizowano = RedCartLib.saveProduct(Konfiguracja.KluczSklepu, aktualizowaneTowary);
+                Log.Tip("Zaktualizowano " + ileZaktualizowano + " towarów");
                 aktualizowaneTowary = new List<BuforTowaru>(200);
                 aktualizowane = 0;
             }
@@ -477,7 +477,7 @@ namespace RedCartSklep
                 // This loop runs over shop products, so only items already on the shop are
                 // updated.
                 var produktySklep = RedCartLib.getProducts(Konfiguracja.KluczSklepu);
-                var aktualizaowaneTowary = new List<BuforTowaru>(200);
+                var aktualizowaneTowary = new List<BuforTowaru>(200);
                 var aktualizowane = 0;
                 var ileWyslano = 0;
 
@@ -487,15 +487,15 @@ namespace RedCartSklep
                 {
                     // Flushes are tried before and after each matched product. A send happens at
                     // 199 buffered items or when ileWyslano is the last index of produktySklep.
-                    AktualizujTowaryMini(produktySklep, ref aktualizaowaneTowary, ref aktualizowane, ref ileWyslano);
+                    AktualizujTowaryMini(produktySklep, ref aktualizowaneTowary, ref aktualizowane, ref ileWyslano);
                     var produktXML = produktyXML.FirstOrDefault(a => a.Symbol == towar.fk_symbol);
                     if (produktXML == null)
                     {
                         Log.StatusPerformStep(ileWyslano++);
                         continue;
                     }
-                    aktualizaowaneTowary.Add(new BuforTowaru(towar.products_id, produktXML));
-                    AktualizujTowaryMini(produktySklep, ref aktualizaowaneTowary, ref aktualizowane, ref ileWyslano);
+                    aktualizowaneTowary.Add(new BuforTowaru(towar.products_id, produktXML));
+                    AktualizujTowaryMini(produktySklep, ref aktualizowaneTowary, ref aktualizowane, ref ileWyslano);
                     aktualizowane++;
                     Log.StatusPerformStep(ileWyslano++);
                 }
@@ -513,8 +513,8 @@ namespace RedCartSklep
         {
             if ((aktualizowane > 0 && aktualizowane % 199 == 0) || (i == produktySklep.Count - 1))
             {
-                var aktulizowaneTowary = RedCartLib.setProductMini(Konfiguracja.KluczSklepu, aktualizowaneTowary, produktySklep);
-                Log.Tip("Zaktualizowano " + aktulizowaneTowary + " towarów");
+                var ileZaktualizowano = RedCartLib.setProductMini(Konfiguracja.KluczSklepu, aktualizowaneTowary, produktySklep);
+                Log.Tip("Zaktualizowano " + ileZaktualizowano + " towarów");
                 aktualizowaneTowary = new List<BuforTowaru>(200);
                 aktualizowane = 0;
             }
@@ -658,7 +658,6 @@ namespace RedCartSklep
         public TabKonfiguracja1()
         {
             InitializeComponent();
-            var sklep = new Sklep();
         }
 
         /// <summary>
