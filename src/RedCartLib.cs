@@ -88,7 +88,6 @@ namespace RedCartSklep
                     byte[] bytes = Encoding.UTF8.GetBytes(postData);
 
 
-                    request.ContentType = "application/x-www-form-urlencoded";
                     request.ContentLength = bytes.Length;
 
                     Stream requestStream = request.GetRequestStream();
@@ -404,12 +403,12 @@ namespace RedCartSklep
         /// <returns></returns>
         public static List<Kategorie> getCategories(string klucz)
         {
-            int iloscCategorii = countCategories(klucz);
+            int iloscKategorii = countCategories(klucz);
             // Categories are collected page by page; the tree is then built only so that the list
             // is reordered by treepath through the ref parameter.
             List<Kategorie> listaKategorii = new List<Kategorie>(100000);
             int i = 0;
-            while (i < iloscCategorii)
+            while (i < iloscKategorii)
             {
                 Object o = RedCartLib.sendApiRequest(klucz, "categories", "select", string.Format("options[offset]={0}&options[limit]={1}", i, 200)); // wywolanie servisa
 
@@ -438,10 +437,10 @@ namespace RedCartSklep
         /// <returns></returns>
         public static List<KategorieTowaru> getCategoriesProducts(string klucz)
         {
-            int iloscCategoriiTowarow = countCategoriesProducts(klucz);
+            int iloscKategoriiTowarow = countCategoriesProducts(klucz);
             List<KategorieTowaru> listaKategoriiTowarow = new List<KategorieTowaru>(100000);
             int i = 0;
-            while (i < iloscCategoriiTowarow)
+            while (i < iloscKategoriiTowarow)
             {
 
 
