@@ -92,10 +92,6 @@ namespace RedCartSklep.Platnosci
                 {
                     description = o["description"]?.ToString();
                 }
-                if (o.ContainsKey("title"))
-                {
-                    title = o["title"]?.ToString();
-                }
                 if (o.ContainsKey("notify"))
                 {
                     notify = o["notify"]?.ToString();
